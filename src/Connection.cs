@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 
 using TeltaTro.Tools;
-using EasyLoaderResources;
+using TeltaTroEasyLoaderResources;
 
 namespace EasyLoaderCore
 {

@@ -9,6 +9,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Security;
 using System.Threading;
+using TeltaTro.Tools;
 
 namespace EasyLoaderCore
 {
