@@ -582,14 +582,12 @@ namespace EasyLoaderCore
 			}
 
 			// When either side has no friendly name, connection strings are compared ignoring
-			// case, and a match on either ServerOrDSN or the OS-authentication flag is enough.
+			// case, and ServerOrDSN and the OS-authentication flag must match as well.
 			// Otherwise all four values must match, case-sensitively.
 			if (string.IsNullOrEmpty(rhs._friendlyName) || string.IsNullOrEmpty(me._friendlyName))
 			{
-				// Under this looser rule, two blank-named connections with the same string but
-				// different types can compare equal when their authentication flags match.
 				if ((string.Compare(me.ConnectionString, rhs.ConnectionString, StringComparison.OrdinalIgnoreCase) == 0) && (
-					(string.Compare(me.ServerOrDSN, rhs.ServerOrDSN) == 0) ||
+					(string.Compare(me.ServerOrDSN, rhs.ServerOrDSN) == 0) &&
 						(me._useOperatingSystemAuthentication == rhs._useOperatingSystemAuthentication)))
 				{
 					return true;

@@ -194,22 +194,20 @@ namespace EasyLoaderCore
 
         public void Reset()
         {
-            // Counters are cleared through fields, so no change events fire for them.
-            _rowCount = 0;
+            rowCount = 0;
             _lastRowUploaded = -1;
-            _currentRowReported = 0;
+            currentRowReported = 0;
             _currentRowUploaded = 0;
-            _rowsInserted = 0;
+            rowsInserted = 0;
 
             // clear error state
             Uploaded = false;
             HasError = false;
             // The messages are nulled so the next AddError or AddWarning starts a new text instead
-            // of appending. Writing the fields directly raises no ErrorMessage or WarningMessage
-            // event.
-            _errorMessage = null;
+            // of appending.
+            ErrorMessage = null;
             HasWarning = false;
-            _warningMessage = null;
+            WarningMessage = null;
         }
 
         public void AddError(string message)
