@@ -114,7 +114,7 @@ namespace EasyLoaderCore
             return this.m_bNetworkStatusChanged;
         }
 
-        public unsafe std.at* m_ofs;
+        public unsafe std.ofstream* m_ofs;
         protected unsafe CMIDBConn* m_DBConn;
         protected unsafe CMIDBClassLoader* m_DBLoader;
 

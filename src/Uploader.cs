@@ -27,7 +27,7 @@ namespace EasyLoaderCore
         {
             if (this.m_ofs != null)
             {
-                Module1.delete((void*)this.m_ofs, (ulong)sizeof(std.at));
+                Module1.delete((void*)this.m_ofs, (ulong)sizeof(std.ofstream));
                 this.m_ofs = null;
             }
         }

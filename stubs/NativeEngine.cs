@@ -13,7 +13,7 @@ namespace std
     [NativeCppClass]
     [UnsafeValueType]
     [StructLayout(LayoutKind.Sequential)]
-    public struct at
+    public struct ofstream
     {
         private long _unused;
     }

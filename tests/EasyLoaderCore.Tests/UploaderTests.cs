@@ -30,7 +30,7 @@ namespace EasyLoaderCore.Tests
 
         public unsafe void Open()
         {
-            this.m_ofs = (std.at*)Marshal.AllocHGlobal(8);
+            this.m_ofs = (std.ofstream*)Marshal.AllocHGlobal(8);
             this.m_DBConn = (CMIDBConn*)Marshal.AllocHGlobal(8);
         }
 
