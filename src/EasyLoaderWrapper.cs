@@ -51,7 +51,7 @@ namespace EasyLoaderCore
             {
                 // This native step receives the settings and the rollback choice before the log is
                 // closed out.
-                Module1.arr(settings, rollback);
+                Module1.EndUpload(settings, rollback);
                 CMIOptions* options = this.m_pOptions;
                 // EndLog reads the options block, so it must run before that block is released
                 // below.
@@ -60,9 +60,9 @@ namespace EasyLoaderCore
                 options = this.m_pOptions;
                 if (options != null) {
                     var released = options;
-                    Module1.arv(released);
-                    // The options block is freed with its 264-byte size, after arv has released
-                    // what it holds.
+                    Module1.DestroyOptions(released);
+                    // The options block is freed with its 264-byte size, after DestroyOptions has
+                    // released what it holds.
                     Module1.delete((void*)released, 264ul);
                     this.m_pOptions = null;
                 }

@@ -76,12 +76,12 @@ public struct CMIDBUpload
 /// </summary>
 internal static class Module1
 {
-    internal static void arr(EasyLoaderCore.UploadSettings settings, bool rollback)
+    internal static void EndUpload(EasyLoaderCore.UploadSettings settings, bool rollback)
     {
         // The engine's end of an upload: no engine here, so nothing to commit or roll back.
     }
 
-    internal static unsafe void arv(CMIOptions* options)
+    internal static unsafe void DestroyOptions(CMIOptions* options)
     {
         // The engine releases what the options block holds: no engine here, so it holds nothing.
     }
