@@ -148,18 +148,18 @@ namespace std
     {
         private long _ptr;
         [SpecialName]
-        public unsafe static void CopyFrom(exception_ptr* A_0, exception_ptr* A_1)
+        public unsafe static void CopyFrom(exception_ptr* destination, exception_ptr* source)
         {
-            Module1.__ExceptionPtrCopy((void*) A_0, (void*)A_1);
+            Module1.__ExceptionPtrCopy((void*) destination, (void*)source);
         }
         [SpecialName]
-        public unsafe static void Destroy(exception_ptr* A_0)
+        public unsafe static void Destroy(exception_ptr* exception)
         {
-            Module1.__ExceptionPtrDestroy((void*) A_0);
+            Module1.__ExceptionPtrDestroy((void*) exception);
         }
     }
 }
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Holds unload callbacks on a stack. They run under one lock when the AppDomain unloads or the
