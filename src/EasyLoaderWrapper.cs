@@ -326,7 +326,7 @@ namespace EasyLoaderCore
 
         private Enum tabFileType;
 
-        private string objDirectory;
+        private string outputDirectory;
         public ObservableCollection<Table> Tables;
 
         public virtual event PropertyChangedEventHandler PropertyChanged
@@ -371,8 +371,8 @@ namespace EasyLoaderCore
 
         public String OutputDirectory
         {
-            get => objDirectory;
-            set => objDirectory = value;
+            get => outputDirectory;
+            set => outputDirectory = value;
         }
 
         public Enum SpatialObjectType
