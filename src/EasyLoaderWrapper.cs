@@ -63,7 +63,7 @@ namespace EasyLoaderCore
                     Module1.DestroyOptions(released);
                     // The options block is freed with its 264-byte size, after DestroyOptions has
                     // released what it holds.
-                    Module1.delete((void*)released, 264ul);
+                    Module1.delete(released, 264ul);
                     this.m_pOptions = null;
                 }
                 this.m_UploadStarted = false;
@@ -91,7 +91,7 @@ namespace EasyLoaderCore
             // The loader pointer is not nulled after delete, so Term is meant to run once per
             // instance.
             if (this.m_DBLoader != null) {
-                Module1.delete((void*) this.m_DBLoader, 1ul);
+                Module1.delete(this.m_DBLoader, 1ul);
             }
             Module1.ALTerm();
             this.CloseLog();
@@ -150,12 +150,12 @@ namespace std
         [SpecialName]
         public unsafe static void CopyFrom(exception_ptr* destination, exception_ptr* source)
         {
-            Module1.__ExceptionPtrCopy((void*) destination, (void*)source);
+            Module1.__ExceptionPtrCopy(destination, source);
         }
         [SpecialName]
         public unsafe static void Destroy(exception_ptr* exception)
         {
-            Module1.__ExceptionPtrDestroy((void*) exception);
+            Module1.__ExceptionPtrDestroy(exception);
         }
     }
 }
@@ -382,7 +382,7 @@ namespace EasyLoaderCore
             {
                 // The comparison is by reference on boxed enums. Two equal values held in
                 // different boxes still count as a change and raise the event.
-                if ((object) value != (object) this._SpatialObjectType)
+                if (value != this._SpatialObjectType)
                 {
                     this._SpatialObjectType = value;
                     String info = "SpatialObjectType";
@@ -722,7 +722,7 @@ namespace EasyLoaderCore
         {
             // The constructor goes through the setters, but no subscriber can exist yet, so no
             // events are seen. tabFileType is set directly on the field.
-            this.CommitInterval = (long) 1000;
+            this.CommitInterval = 1000;
             this.InsertRowErrorThreshold = 30;
             this.TableUploadErrorThreshold = 30;
             this.Tables = new ObservableCollection<Table>();
@@ -743,7 +743,7 @@ namespace EasyLoaderCore
             this.QuitWhenDone = false;
             // A null spatial object type is the starting state. Later assignments compare against
             // it by reference.
-            this.SpatialObjectType = (Enum) null;
+            this.SpatialObjectType = null;
             this.StartPaused = false;
             this.AppendAll = false;
             this.AppendAllServerTableName = "";

@@ -376,7 +376,7 @@ namespace EasyLoaderCore
             {
                 // This is a reference comparison. The constructor nulls _operation first so its
                 // initial assignment always counts as a change.
-                if ((object)value != (object)_operation)
+                if (value != _operation)
                 {
                     _operation = value;
                     // OperationName is cached here from the localized Description, or the enum

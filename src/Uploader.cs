@@ -27,7 +27,7 @@ namespace EasyLoaderCore
         {
             if (this.m_ofs != null)
             {
-                Module1.delete((void*)this.m_ofs, (ulong)sizeof(std.ofstream));
+                Module1.delete(this.m_ofs, (ulong)sizeof(std.ofstream));
                 this.m_ofs = null;
             }
         }
@@ -39,7 +39,7 @@ namespace EasyLoaderCore
         {
             if (this.m_DBConn != null)
             {
-                Module1.delete((void*)this.m_DBConn, (ulong)sizeof(CMIDBConn));
+                Module1.delete(this.m_DBConn, (ulong)sizeof(CMIDBConn));
                 this.m_DBConn = null;
             }
         }
