@@ -59,11 +59,10 @@ namespace EasyLoaderCore
                 // The pointer is read again because EndLog may have changed it.
                 options = this.m_pOptions;
                 if (options != null) {
-                    var released = options;
-                    Module1.DestroyOptions(released);
+                    Module1.DestroyOptions(options);
                     // The options block is freed with its 264-byte size, after DestroyOptions has
                     // released what it holds.
-                    Module1.delete(released, 264ul);
+                    Module1.delete(options, 264ul);
                     this.m_pOptions = null;
                 }
                 this.m_UploadStarted = false;
@@ -385,9 +384,7 @@ namespace EasyLoaderCore
                 if (value != this._SpatialObjectType)
                 {
                     this._SpatialObjectType = value;
-                    String info = "SpatialObjectType";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("SpatialObjectType"));
                 }
             }
         }
@@ -400,9 +397,7 @@ namespace EasyLoaderCore
                 if (value != this._ExclusiveUser)
                 {
                     this._ExclusiveUser = value;
-                    String info = "ExclusiveUser";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("ExclusiveUser"));
                 }
             }
         }
@@ -415,9 +410,7 @@ namespace EasyLoaderCore
                 if (value != this._GrantPublicFullAccess)
                 {
                     this._GrantPublicFullAccess = value;
-                    String info = "GrantPublicFullAccess";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("GrantPublicFullAccess"));
                 }
             }
         }
@@ -430,9 +423,7 @@ namespace EasyLoaderCore
                 if (value != this._CreatePrimaryKey)
                 {
                     this._CreatePrimaryKey = value;
-                    String info = "CreatePrimaryKey";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("CreatePrimaryKey"));
                 }
             }
         }
@@ -445,9 +436,7 @@ namespace EasyLoaderCore
                 if (value != this._CreateSpatialIndex)
                 {
                     this._CreateSpatialIndex = value;
-                    String info = "CreateSpatialIndex";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("CreateSpatialIndex"));
                 }
             }
         }
@@ -460,9 +449,7 @@ namespace EasyLoaderCore
                 if (value != this._CreateIdentityColumn)
                 {
                     this._CreateIdentityColumn = value;
-                    String info = "CreateIdentityColumn";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("CreateIdentityColumn"));
                 }
             }
         }
@@ -475,9 +462,7 @@ namespace EasyLoaderCore
                 if (value != this._CreateIndexes)
                 {
                     this._CreateIndexes = value;
-                    String info = "CreateIndexes";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("CreateIndexes"));
                 }
             }
         }
@@ -490,9 +475,7 @@ namespace EasyLoaderCore
                 if (value != this._ConvertTimeToTimestamp)
                 {
                     this._ConvertTimeToTimestamp = value;
-                    String info = "ConvertTimeToTimestamp";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("ConvertTimeToTimestamp"));
                 }
             }
         }
@@ -505,9 +488,7 @@ namespace EasyLoaderCore
                 if (value != this._UseStyleColumn)
                 {
                     this._UseStyleColumn = value;
-                    String info = "UseStyleColumn";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("UseStyleColumn"));
                 }
             }
         }
@@ -522,9 +503,7 @@ namespace EasyLoaderCore
                 if (value != this._StyleColumnName)
                 {
                     this._StyleColumnName = value;
-                    String info = "StyleColumnName";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("StyleColumnName"));
                 }
             }
         }
@@ -540,9 +519,7 @@ namespace EasyLoaderCore
                 if (value != this._CommitInterval)
                 {
                     this._CommitInterval = value;
-                    String info = "CommitInterval";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("CommitInterval"));
                 }
             }
         }
@@ -558,9 +535,7 @@ namespace EasyLoaderCore
                 if (value != this._InsertRowErrorThreshold)
                 {
                     this._InsertRowErrorThreshold = value;
-                    String info = "InsertRowErrorThreshold";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("InsertRowErrorThreshold"));
                 }
             }
         }
@@ -573,9 +548,7 @@ namespace EasyLoaderCore
                 if (value != this._TableUploadErrorThreshold)
                 {
                     this._TableUploadErrorThreshold = value;
-                    String info = "TableUploadErrorThreshold";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("TableUploadErrorThreshold"));
                 }
             }
         }
@@ -588,9 +561,7 @@ namespace EasyLoaderCore
                 if (value != this._Schema)
                 {
                     this._Schema = value;
-                    String info = "Schema";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("Schema"));
                 }
             }
         }
@@ -603,9 +574,7 @@ namespace EasyLoaderCore
                 if (value != this._LogFileName)
                 {
                     this._LogFileName = value;
-                    String info = "LogFileName";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("LogFileName"));
                 }
             }
         }
@@ -618,9 +587,7 @@ namespace EasyLoaderCore
                 if (value != this._QuitWhenDone)
                 {
                     this._QuitWhenDone = value;
-                    String info = "QuitWhenDone";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("QuitWhenDone"));
                 }
             }
         }
@@ -633,9 +600,7 @@ namespace EasyLoaderCore
                 if (value != this._TableList)
                 {
                     this._TableList = value;
-                    String info = "TableList";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("TableList"));
                 }
             }
         }
@@ -648,9 +613,7 @@ namespace EasyLoaderCore
                 if (value != this._StartPaused)
                 {
                     this._StartPaused = value;
-                    String info = "StartPaused";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("StartPaused"));
                 }
             }
         }
@@ -663,9 +626,7 @@ namespace EasyLoaderCore
                 if (value != this._AppendAll)
                 {
                     this._AppendAll = value;
-                    String info = "AppendAll";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("AppendAll"));
                 }
             }
         }
@@ -678,9 +639,7 @@ namespace EasyLoaderCore
                 if (value != this._AppendAllServerTableName)
                 {
                     this._AppendAllServerTableName = value;
-                    String info = "AppendAllServerTableName";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("AppendAllServerTableName"));
                 }
             }
         }
@@ -693,9 +652,7 @@ namespace EasyLoaderCore
                 if (value != this._convertWKBOnOracle)
                 {
                     this._convertWKBOnOracle = value;
-                    String info = "ConvertWKBOnOracle";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("ConvertWKBOnOracle"));
                 }
             }
         }
@@ -708,9 +665,7 @@ namespace EasyLoaderCore
                 if (value != this._AppendAllBaseOperation)
                 {
                     this._AppendAllBaseOperation = value;
-                    String info = "AppendAllBaseOperation";
-                    this.raise_PropertyChanged(this,
-                        new PropertyChangedEventArgs(info));
+                    this.raise_PropertyChanged(this, new PropertyChangedEventArgs("AppendAllBaseOperation"));
                 }
             }
         }
@@ -845,8 +800,7 @@ namespace EasyLoaderCore
             set
             {
                 this._currentOwner = value;
-                String info = "CurrentOwner";
-                this.raise_PropertyChanged(this, new PropertyChangedEventArgs(info));
+                this.raise_PropertyChanged(this, new PropertyChangedEventArgs("CurrentOwner"));
             }
         }
 
